@@ -1,0 +1,79 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Plays the game's scene from standard input. Each line is "[N] token...": for N frames the named
+/// buttons are held and "Axis=value" axes set, then all are released; "click Method [number]" calls
+/// that public method as a UI button or slider would. The end of input quits.
+/// </summary>
+public static class Program
+{
+    public static void Main()
+    {
+        SceneManager.LoadScene(Host.AddScene(GameScene.Build));
+        Host.Frame();
+        int frame = 0;
+        string line;
+        while (!Host.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            string[] tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int frames = tokens.Length > 0 && int.TryParse(tokens[0], out int n) ? n : 1;
+            tokens = tokens.SkipWhile(t => int.TryParse(t, out _)).ToArray();
+            if (tokens.Length > 0 && tokens[0] == "click")
+            {
+                Click(tokens[1], tokens.Length > 2 ? float.Parse(tokens[2], CultureInfo.InvariantCulture) : (float?)null);
+                tokens = new string[0];
+            }
+            foreach (string token in tokens)
+            {
+                string[] axis = token.Split('=');
+                if (axis.Length == 2) Host.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+                else Host.SetButton(token, true);
+            }
+            for (int i = 0; i < frames && !Host.HasQuit; i++)
+            {
+                Host.Frame();
+                frame++;
+            }
+            foreach (string token in tokens)
+            {
+                string[] axis = token.Split('=');
+                if (axis.Length == 2) Host.SetAxis(axis[0], 0);
+                else Host.SetButton(token, false);
+            }
+            Print(frame);
+        }
+        if (!Host.HasQuit) Application.Quit();
+    }
+
+    /// <summary>
+    /// Calls the public method on the scene's behaviour that has it.
+    /// </summary>
+    private static void Click(string method, float? value)
+    {
+        foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            MethodInfo found = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
+            if (found == null) continue;
+            found.Invoke(behaviour, value.HasValue ? new object[] { value.Value } : new object[0]);
+            return;
+        }
+        Console.WriteLine($"nothing has {method}");
+    }
+
+    private static void Print(int frame)
+    {
+        Transform lyra = GameObject.Find("Lyra")?.transform;
+        Transform sweetie = GameObject.Find("SweetieBelle")?.transform;
+        Console.WriteLine($"frame {frame}: Lyra {lyra?.position} Sweetie {sweetie?.position}");
+        foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
+        {
+            Console.WriteLine($"  {text.name}: {text.text}");
+        }
+    }
+}
