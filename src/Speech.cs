@@ -33,10 +33,10 @@ public class Speech : MonoBehaviour
     private Actor actor;
     private int index = -1;
     /// <summary>
-    /// Set by StartConversation so that the Submit press that started the speech does not also
+    /// The frame the speech started in, so that the Submit press that started it does not also
     /// skip its first phrase.
     /// </summary>
-    private bool justStarted = false;
+    private int startFrame = -1;
 
     private void Start()
     {
@@ -60,19 +60,18 @@ public class Speech : MonoBehaviour
         {
             Player = FindFirstObjectByType<PlayerCtrl>();
         }
-        justStarted = true;
+        startFrame = Time.frameCount;
         index = 0;
         ShowPhrase();
     }
 
     private void Update()
     {
-        if (index != -1 && !justStarted && Input.GetButtonDown("Submit"))
+        if (index != -1 && Time.frameCount != startFrame && Input.GetButtonDown("Submit"))
         {
             index++;
             ShowPhrase();
         }
-        justStarted = false;
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         public static float timeScale { get; set; } = 1;
         public static float deltaTime => Host.FixedStep * timeScale;
+        public static int frameCount { get; internal set; }
     }
 
     public enum KeyCode { LeftControl }
@@ -15,19 +16,19 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
-        internal static readonly HashSet<string> heldBefore = new HashSet<string>();
+        internal static readonly HashSet<string> pressed = new HashSet<string>(), released = new HashSet<string>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
-        /// <summary>Called at the start of a frame: Down for what is newly held, Up for what was let go.</summary>
+        /// <summary>Called at the start of a frame: Down for what was pressed since the last frame, Up for what was let go.</summary>
         internal static void NextFrame()
         {
             down.Clear();
             up.Clear();
-            down.UnionWith(held.Except(heldBefore));
-            up.UnionWith(heldBefore.Except(held));
-            heldBefore.Clear();
-            heldBefore.UnionWith(held);
+            down.UnionWith(pressed);
+            up.UnionWith(released);
+            pressed.Clear();
+            released.Clear();
         }
 
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
