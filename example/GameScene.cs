@@ -84,7 +84,7 @@ public static class GameScene
 
         // The companion.
         GameObject sweetie = Make("SweetieBelle", null, new Vector3(3, 0, 0), IgnoreRaycast);
-        Box(sweetie, new Vector3(4, 3, 4), true).center = new Vector3(0, 1.5f, 0);
+        Box(sweetie, new Vector3(6, 3, 6), true).center = new Vector3(0, 1.5f, 0);
         sweetie.AddComponent<NavMeshAgent>();
         sweetie.AddComponent<AudioSource>();
         Face(sweetie);

@@ -11,6 +11,8 @@ public class TalkTests
 
     private static void StandBy(string actor)
     {
+        Lyra.transform.position = new Vector3(100, 0, 100);
+        Play.Frames(1);
         Lyra.transform.position = GameObject.Find(actor).transform.position + Vector3.right;
         Play.Frames(1);
     }
