@@ -332,7 +332,7 @@ public class LevitationCtrl : MonoBehaviour {
 
                         //ยิง Ray ถึง ไฟล์ pickOb
                         //ถ้าระหว่างนั้น ไม่โดน ของไรเลย
-                        RaycastHit[] hitscamera = Physics.RaycastAll(transform.position + cam.forward, pickOb.transform.position - transform.position + cam.forward, distCamera, LayerMask.GetMask("Default", "TransparentFX", "Water", "UI"));
+                        RaycastHit[] hitscamera = Physics.RaycastAll(transform.position + cam.forward, pickOb.transform.position - (transform.position + cam.forward), distCamera, LayerMask.GetMask("Default", "TransparentFX", "Water", "UI"));
                         
                         // When the line-of-sight cast hits nothing at all, the candidate is
                         // skipped, so a target must itself be on one of the masked layers to be

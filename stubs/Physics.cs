@@ -98,7 +98,7 @@ namespace UnityEngine
         internal static IEnumerable<Collider> Colliders() =>
             Host.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.live);
 
-        /// <summary>Where a ray enters the box grown by grow, or -1; a ray that starts inside does not hit.</summary>
+        /// <summary>Where a ray enters the box grown by grow, or -1; a ray that starts inside or on it does not hit.</summary>
         private static float Enter(Collider c, Vector3 origin, Vector3 dir, float grow, bool hitFromInside)
         {
             if (!c.Bounds(out Vector3 min, out Vector3 max)) return -1;
@@ -111,7 +111,7 @@ namespace UnityEngine
             bool inside = true;
             for (int i = 0; i < 3; i++)
             {
-                if (o[i] <= lo[i] || o[i] >= hi[i]) inside = false;
+                if (o[i] < lo[i] || o[i] > hi[i]) inside = false;
                 if (Math.Abs(d[i]) < 1e-8f)
                 {
                     if (o[i] < lo[i] || o[i] > hi[i]) return -1;
