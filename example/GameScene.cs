@@ -239,7 +239,7 @@ public static class GameScene
     /// <summary>
     /// Four hooves that step to four goals carried by the owner; 0 and 1 are the back legs.
     /// </summary>
-    private static HoovesManager Legs(GameObject owner, string prefix)
+    public static HoovesManager Legs(GameObject owner, string prefix)
     {
         Transform body = Make("Body", owner.transform, Vector3.zero).transform;
         var hooves = new List<HoofCtrl>();

@@ -12,6 +12,14 @@ using Xunit;
 public static class Play
 {
     /// <summary>
+    /// The game's scene is scene 0, as in the example, so that the End speech reloads it.
+    /// </summary>
+    static Play()
+    {
+        Host.AddScene(GameScene.Build);
+    }
+
+    /// <summary>
     /// Loads a scene: the last test's scene goes at the end of one frame, saved settings are wiped,
     /// and the new scene wakes on the next frame.
     /// </summary>
