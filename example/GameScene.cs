@@ -63,7 +63,9 @@ public static class GameScene
         // The Canvas.
         GameObject canvas = Make("Canvas", null, Vector3.zero);
         canvas.AddComponent<Canvas>();
-        Text("Text", Make("InteractBox", canvas.transform, Vector3.zero)).transform.parent.gameObject.SetActive(false);
+        GameObject interactBox = Make("InteractBox", canvas.transform, Vector3.zero);
+        Text("Text", interactBox);
+        interactBox.SetActive(false);
         Text("Text", Make("Hint", canvas.transform, Vector3.zero));
         GameObject balloon = Make("SpeechBalloon", canvas.transform, Vector3.zero);
         Image actorBox = balloon.AddComponent<Image>();

@@ -187,7 +187,6 @@ namespace UnityEngine
     public class Collision
     {
         public Vector3 impulse { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 
     public class Rigidbody : Component
