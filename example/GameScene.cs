@@ -84,7 +84,7 @@ public static class GameScene
         });
         pauseUI.SetActive(false);
 
-        // The companion.
+        // The companion, with the hat that chapter 1 brings to her trigger.
         GameObject sweetie = Make("SweetieBelle", null, new Vector3(3, 0, 0), IgnoreRaycast);
         Box(sweetie, new Vector3(6, 3, 6), true).center = new Vector3(0, 1.5f, 0);
         sweetie.AddComponent<NavMeshAgent>();
@@ -96,17 +96,16 @@ public static class GameScene
         Transform pinkPosition = Make("PinkTressPosition", sweetie.transform, new Vector3(0.2f, 1.6f, 0.6f)).transform;
         Transform pinkTress = Make("PinkTress", sweetie.transform, new Vector3(0.2f, 1.8f, 0.5f)).transform;
         Transform purpleTress = Make("PurpleTress", sweetie.transform, new Vector3(-0.2f, 1.8f, 0.5f)).transform;
-        TriggerCheck hatTrigger = Trigger("HatTrigger", sweetie.transform, new Vector3(0, 1, 0), new Vector3(2, 2, 2), null);
+        GameObject hat = Pickable("SweetieHat", new Vector3(-10, 0.25f, 13), new Vector3(0.5f, 0.5f, 0.5f), false);
+        TriggerCheck hatTrigger = Trigger("HatTrigger", sweetie.transform, new Vector3(0, 1, 0), new Vector3(2, 2, 2), hat);
         Speeches(sweetie, "SpeechesEN", "");
         Speeches(sweetie, "SpeechesRU", "RU ");
 
-        // Chapter 1: the barrel, the hat.
+        // Chapter 1: the barrel, and the trigger by the hat.
         GameObject barrel = Pickable("Barrel (1)", new Vector3(0, 0.5f, 8), new Vector3(1, 1, 1), false);
         barrel.AddComponent<SaveObjectPosition>();
         TriggerCheck barrelTrigger = Trigger("BarrelTrigger", null, new Vector3(0, 0.5f, 8), new Vector3(2, 2, 2), barrel);
         TriggerCheck hatQuestTrigger = Trigger("HatQuestTrigger", null, new Vector3(-10, 1, 10), new Vector3(4, 4, 4), lyra);
-        GameObject hat = Pickable("SweetieHat", new Vector3(-10, 0.25f, 13), new Vector3(0.5f, 0.5f, 0.5f), false);
-        Host.Fill(hatTrigger, new { ObjectToTrigger = hat });
 
         // Chapter 2: the ditch, the trespass and the latch on the gate.
         TriggerCheck ditchTrigger = Trigger("DitchTrigger", null, new Vector3(20, 1, 0), new Vector3(4, 4, 4), lyra);
