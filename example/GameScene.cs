@@ -140,11 +140,12 @@ public static class GameScene
         Box(present, new Vector3(1, 1, 1));
         present.SetActive(false);
 
-        // The player's parts that refer to the companion and the camera.
+        // The player's parts that refer to the companion and the camera; the jump's force suits
+        // the body's mass of 10.
         Host.Fill(lyra.AddComponent<PlayerCtrl>(), new
         {
             FrontPoint = front, BackPoint = back, HeadTarget = head, SweetieFacePoint = facePoint,
-            hoovesManager = Legs(lyra, "Lyra")
+            hoovesManager = Legs(lyra, "Lyra"), jumpForce = 2500f
         });
         Face(lyra);
         LevitationCtrl levitation = lyra.AddComponent<LevitationCtrl>();
