@@ -37,26 +37,29 @@ public static class Program
                 Host.SetButton(token.Substring(1), token[0] == '+');
             }
             tokens = tokens.Where(t => t[0] != '+' && t[0] != '-').ToArray();
-            foreach (string token in tokens)
-            {
-                string[] axis = token.Split('=');
-                if (axis.Length == 2) Host.SetAxis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
-                else Host.SetButton(token, true);
-            }
+            Hold(tokens, true);
             for (int i = 0; i < frames && !Host.HasQuit; i++)
             {
                 Host.Frame();
                 frame++;
             }
-            foreach (string token in tokens)
-            {
-                string[] axis = token.Split('=');
-                if (axis.Length == 2) Host.SetAxis(axis[0], 0);
-                else Host.SetButton(token, false);
-            }
+            Hold(tokens, false);
             Print(frame);
         }
         if (!Host.HasQuit) Application.Quit();
+    }
+
+    /// <summary>
+    /// Holds the buttons and sets the "Axis=value" axes, or lets them go and sets the axes to 0.
+    /// </summary>
+    private static void Hold(string[] tokens, bool held)
+    {
+        foreach (string token in tokens)
+        {
+            string[] axis = token.Split('=');
+            if (axis.Length == 2) Host.SetAxis(axis[0], held ? float.Parse(axis[1], CultureInfo.InvariantCulture) : 0);
+            else Host.SetButton(token, held);
+        }
     }
 
     /// <summary>

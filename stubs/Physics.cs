@@ -95,8 +95,7 @@ namespace UnityEngine
         internal const int DefaultMask = ~(1 << 2);
         internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-        internal static IEnumerable<Collider> Colliders() =>
-            Host.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.live);
+        internal static IEnumerable<Collider> Colliders() => Object.FindObjectsOfType<Collider>().Where(c => c.live);
 
         /// <summary>Where a ray enters the box grown by grow, or -1; a ray that starts inside or on it does not hit.</summary>
         private static float Enter(Collider c, Vector3 origin, Vector3 dir, float grow, bool hitFromInside)
