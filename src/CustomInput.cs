@@ -80,10 +80,11 @@ public class CustomInput : MonoBehaviour
         }
         else
         {
-            // Up is set only after Hold has been reached.
-            if (RTHold)
+            // Up is set once the trigger has been down, even for a single frame.
+            if (RTHold || RTDown)
             {
                 RTUp = true;
+                RTDown = false;
                 RTHold = false;
                 RTNextFrame = false;
             }
@@ -125,9 +126,10 @@ public class CustomInput : MonoBehaviour
         }
         else
         {
-            if (LTHold)
+            if (LTHold || LTDown)
             {
                 LTUp = true;
+                LTDown = false;
                 LTHold = false;
                 LTNextFrame = false;
             }

@@ -28,7 +28,7 @@ public class FaceAnimatorCtrl : MonoBehaviour{
     /// clears it; endAnim stops the camera being pinned to CameraPoint.
     /// </summary>
     private bool isStart = true, endAnim = false;
-    private bool allowstart = true;
+    private bool allowstart = false;
 
 
     /// <summary>
@@ -40,8 +40,9 @@ public class FaceAnimatorCtrl : MonoBehaviour{
     }
 
     void Update(){
-        // allowstart is already true at load, so Submit can fire Rise before ShowHint runs.
+        // Submit fires Rise once, after ShowHint has allowed it.
         if (allowstart && Input.GetButtonDown("Submit")){
+            allowstart = false;
             GetComponent<Animator>().SetTrigger("Rise");
             FindFirstObjectByType<SweetieBelle>().HideHint();
         }

@@ -32,7 +32,7 @@ public class FirstMeet : MainGameManager
             Sweetie.HideHint();
         }
 
-        if (PlayerPrefs.GetInt("GoToHat") < 1 && Triggers["HatQuestTrigger"].GetIsTriggered())
+        if (PlayerPrefs.GetInt("GoToHat") == 0 && Triggers["HatQuestTrigger"].GetIsTriggered())
         {
             PlayerPrefs.SetInt("GoToHat", 1);
             Sweetie.SetQuest("GiveHat", Triggers["HatQuestTrigger"].transform.position, Goals["SweetieHat"].position);
@@ -40,7 +40,7 @@ public class FirstMeet : MainGameManager
             PlayerPrefs.SetInt("GiveHat", 0);
         }
 
-        if (PlayerPrefs.GetInt("GiveHat") < 1 && Triggers["HatTrigger"].GetIsTriggered())
+        if (PlayerPrefs.GetInt("GiveHat") == 0 && Triggers["HatTrigger"].GetIsTriggered())
         {
             PlayerPrefs.SetInt("GiveHat", 1);
             Sweetie.HideHint();

@@ -17,9 +17,9 @@ public class PauseMenu : MonoBehaviour
         if (!PlayerPrefs.HasKey("Sensitivity")) PlayerPrefs.SetFloat("Sensitivity", 1.0f);
         if (!PlayerPrefs.HasKey("Language")) PlayerPrefs.SetInt("Language", 0);
         PlayerPrefs.Save();
-        // Called on every start, so the language always resets to English and overwrites a saved
-        // Russian choice.
-        SetEng();
+        // The saved language is applied on every start.
+        if (PlayerPrefs.GetInt("Language") == 0) SetEng();
+        else SetRus();
     }
 
     // Update is called once per frame

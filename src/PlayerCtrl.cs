@@ -176,7 +176,7 @@ public class PlayerCtrl : MonoBehaviour
         RaycastHit ground;
 
         float checkDistance = (offset * 2);
-        if (Physics.Raycast(foundPosition, Vector3.down, out ground, offset))
+        if (Physics.Raycast(foundPosition, transform.TransformDirection(Vector3.down), out ground, offset))
         {
             Debug.DrawLine(foundPosition, ground.point, Color.red);
             checkDistance = Vector3.Distance(foundPosition, ground.point);

@@ -108,7 +108,7 @@ public class SaveManager : MonoBehaviour
             Sweetie.SetQuest("ThxForBarrel", true);
         }
 
-        if (PlayerPrefs.GetInt("GoToHat") < 1 && Triggers["HatQuestTrigger"].GetIsTriggered())
+        if (PlayerPrefs.GetInt("GoToHat") == 0 && Triggers["HatQuestTrigger"].GetIsTriggered())
         {
             PlayerPrefs.SetInt("GoToHat", 1);
             Sweetie.SetQuest("GiveHat", Triggers["HatQuestTrigger"].transform.position, Goals["SweetieHat"].position);
@@ -118,7 +118,7 @@ public class SaveManager : MonoBehaviour
 
         // Delivery here checks the SweetieHat trigger key, so that key must exist in the trigger
         // list.
-        if (PlayerPrefs.GetInt("GiveHat") < 1 && Triggers["SweetieHat"].GetIsTriggered())
+        if (PlayerPrefs.GetInt("GiveHat") == 0 && Triggers["SweetieHat"].GetIsTriggered())
         {
             PlayerPrefs.SetInt("GiveHat", 1);
             Sweetie.SetQuest("ThxForHat", true);

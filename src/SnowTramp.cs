@@ -51,17 +51,17 @@ public class SnowTramp : MonoBehaviour
         for (int i = 0; i < vertices.Length; i++)
         {
             // Within range vertices sink by speed each step down to a depth floor; the floor is
-            // height inside range/2, 0.75 of it in the next band, half up to 0.75 range, a quarter
-            // beyond. With defaults -1.5, -0.75, -0.375.
+            // height inside range/4, 0.75 of it up to range/2, half up to 0.75 range, a quarter
+            // beyond. With defaults -1.5, -1.125, -0.75, -0.375.
             if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range)
             {
                 if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range * 0.75f)
                 {
-                    if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range / 2)
+                    if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range / 4)
                     {
                         if (vertices[i].y > height) vertices[i] += Vector3.down * speed;
                     }
-                    else if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range / 4)
+                    else if (Vector2.Distance(new Vector2(vertices[i].x, vertices[i].z), new Vector2(position.x, position.z)) <= range / 2)
                     {
                         if (vertices[i].y > height * 0.75f) vertices[i] += Vector3.down * speed;
 

@@ -187,5 +187,12 @@ public class LevitationTests
         Assert.False(Barrel.isPicked());
         Play.Frames(1);
         Assert.False(input.GetButtonUp("Pick"));
+
+        // A trigger pulled for a single frame is down for that frame only.
+        Host.SetAxis("PickX", 1);
+        Play.Frames(1);
+        Host.SetAxis("PickX", 0);
+        Play.Frames(1);
+        Assert.False(input.GetButtonDown("Pick"));
     }
 }

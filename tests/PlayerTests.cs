@@ -189,6 +189,8 @@ public class PlayerTests
         GameObject.Find("Barrel (1)").transform.position = new Vector3(5, 0.5f, 8);
         Play.Frames(1);
         Assert.Equal(1, PlayerPrefs.GetInt("MoveBarrel"));
+        // Sweetie opens the approach step once she has thanked Lyra for the barrel.
+        PlayerPrefs.SetInt("GoToHat", 0);
         Lyra.position = GameObject.Find("HatQuestTrigger").transform.position;
         Play.Frames(1);
         Assert.Equal(0, PlayerPrefs.GetInt("GiveHat"));
