@@ -216,7 +216,7 @@ public class LevitationCtrl : MonoBehaviour {
                         float lastSelect = Vector3.Distance(pickOb.transform.position, transform.position + (Vector3.up * 2));
 
                         //คำนวณ Distance (offset +up*2, camForward) จาก Player กับ Object ลบด้วยระยะเก่า (น้อยที่สุด)
-                        float newSelect = Vector3.Distance(pickOb.transform.position, transform.position + cam.forward + (Vector3.up * 2)) - lastSelect; ;
+                        float newSelect = Vector3.Distance(pickOb.transform.position, transform.position + cam.forward + (Vector3.up * 2)) - lastSelect;
 
                         //ถ้าระยะ ใหม่ เข้าใกล้ Player จะเปลี่ยนเลือก index นี้ เอาเป็น Object ของตัวเองแทน
                         if(newSelect < maxDist) {
@@ -360,7 +360,7 @@ public class LevitationCtrl : MonoBehaviour {
                                 float lastSelect = Vector3.Distance(pickOb.transform.position, transform.position + (Vector3.up * 2));
 
                                 //คำนวณ Distance (offset +up*2, camForward) จาก Player กับ Object ลบด้วยระยะเก่า (น้อยที่สุด)
-                                float newSelect = Vector3.Distance(pickOb.transform.position, transform.position + cam.forward + (Vector3.up * 2)) - lastSelect; ;
+                                float newSelect = Vector3.Distance(pickOb.transform.position, transform.position + cam.forward + (Vector3.up * 2)) - lastSelect;
 
                                 //ถ้าระยะ ใหม่ เข้าใกล้ Player จะเปลี่ยนเลือก index นี้ เอาเป็น Object ของตัวเองแทน
                                 if(newSelect < maxDist) {
