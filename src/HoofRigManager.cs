@@ -11,7 +11,7 @@ public class HoofRigManager : MonoBehaviour
     [SerializeField] private List<HoofRigCtrl> Hooves;
     [SerializeField] private float step = 1.3f; // Длина шага
     [SerializeField] private float speed = 1; // Скорость передвижения локомативом
-    private int i2 = 2; // Индекс задней ноги, которая шагает следующей (2 или 3)
+    private int nextBackHoof = 2; // Индекс задней ноги, которая шагает следующей (2 или 3)
     [SerializeField] Transform body;
 
     private void Update()
@@ -72,10 +72,10 @@ public class HoofRigManager : MonoBehaviour
                     }
                     if (!anyStepping)
                     {
-                        Hooves[i2].NewPosition(Goals[i2].position);
+                        Hooves[nextBackHoof].NewPosition(Goals[nextBackHoof].position);
                         // No back hoof is stepping here, so NewPosition is accepted before the
                         // turn passes to the other back hoof.
-                        i2 = (i2 == 3) ? 2 : 3;
+                        nextBackHoof = (nextBackHoof == 3) ? 2 : 3;
                     }
 
                 }
@@ -84,7 +84,7 @@ public class HoofRigManager : MonoBehaviour
             {
                 // Otherwise the back hoof whose turn it is steps only when its goal is farther
                 // away than step.
-                if (Vector3.Distance(Goals[i2].position, Hooves[i2].transform.position) > step)
+                if (Vector3.Distance(Goals[nextBackHoof].position, Hooves[nextBackHoof].transform.position) > step)
                 {
                     bool anyStepping = false;
 
@@ -97,8 +97,8 @@ public class HoofRigManager : MonoBehaviour
                     }
                     if (!anyStepping)
                     {
-                        Hooves[i2].NewPosition(Goals[i2].position);
-                        i2 = (i2 == 3) ? 2 : 3;
+                        Hooves[nextBackHoof].NewPosition(Goals[nextBackHoof].position);
+                        nextBackHoof = (nextBackHoof == 3) ? 2 : 3;
                     }
 
                 }
