@@ -87,22 +87,22 @@ public class PlayerCtrl : MonoBehaviour
         Direction = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
         // Stick input is read before Normalize so partial tilt still scales speed; diagonal keys
         // give magnitude above 1, clamped to 1.
-        float z = Mathf.Clamp01(Direction.magnitude);
+        float tilt = Mathf.Clamp01(Direction.magnitude);
 
 
         Direction.Normalize();
 
         if (Direction.magnitude > 0)
         {
-            // Tilt between 0.3 and 0.6 gets a higher factor, e.g. z=0.5 gives 65 where the other
+            // Tilt between 0.3 and 0.6 gets a higher factor, e.g. tilt 0.5 gives 65 where the other
             // rule would give 50.
-            if (z > 0.3f && z < 0.6f)
+            if (tilt > 0.3f && tilt < 0.6f)
             {
-                speed = 130 * z;
+                speed = 130 * tilt;
             }
             else
             {
-                speed = 100 * z;
+                speed = 100 * tilt;
             }
 
             if (Input.GetKey(KeyCode.LeftControl))
