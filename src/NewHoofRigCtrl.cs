@@ -85,8 +85,8 @@ public class NewHoofRigCtrl : MonoBehaviour
 
     private bool CheckGround()
     {
-        float sphereRadius = 0.17f;
-        if (Physics.Raycast(transform.position, Vector3.down, sphereRadius))
+        float groundDistance = 0.17f;
+        if (Physics.Raycast(transform.position, Vector3.down, groundDistance))
             return true;
 
         return false;
